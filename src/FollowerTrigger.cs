@@ -17,7 +17,7 @@ public class FollowerTrigger : MonoBehaviour {
 				// and the calls below throw.
 				AudioSource audioSource = (AudioSource)target.GetComponent(typeof(AudioSource));
 				Follower follower = (Follower) target.GetComponent(typeof(Follower));
-				audioSource.audio.Play();
+				audioSource.Play();
 				follower.follow = true;
 			}
 			follow = true;
